@@ -118,23 +118,23 @@ public class SceneController : MonoBehaviour
 
             switch (unitId)
             {
-                case ((int)Data.Unit.SOLDIER):
+                case ((int)Data.SceneItemIDs.SOLDIER):
                     this.soldierMaxCount = count;
                     break;
 
-                case ((int)Data.Unit.OFFICER):
+                case ((int)Data.SceneItemIDs.OFFICER):
                     this.officerMaxCount = count;
                     break;
 
-                case ((int)Data.Unit.FLAMETHROWERGUY):
+                case ((int)Data.SceneItemIDs.FLAMETHROWER):
                     this.flamethrowerMaxCount = count;
                     break;
 
-                case ((int)Data.Unit.SNIPER):
+                case ((int)Data.SceneItemIDs.SNIPER):
                     this.sniperMaxCount = count;
                     break;
 
-                case ((int)Data.Unit.MACHINEGUNGUY):
+                case ((int)Data.SceneItemIDs.MACHINEGUNGUY):
                     this.machinegunguyMaxCount = count;
                     break;
 
@@ -154,7 +154,7 @@ public class SceneController : MonoBehaviour
 
             switch (itemId)
             {
-                case ((int)Data.Item.BOOSTER_PACK_ATTACK_2X):
+                case ((int)Data.BoosterPackItemIDs.ATTACK_2X):
                     if (LocalStore.instance.boosterAttack2xCount == -1)
                     {
                         boosterAttack2XCount = count;
@@ -167,7 +167,7 @@ public class SceneController : MonoBehaviour
 
                     break;
 
-                case ((int)Data.Item.BOOSTER_PACK_PRODUCTION_2X):
+                case ((int)Data.BoosterPackItemIDs.PRODUCTION_2X):
                     if (LocalStore.instance.boosterProduction2xCount == -1)
                     {
                         boosterProduction2XCount = count;
@@ -180,7 +180,7 @@ public class SceneController : MonoBehaviour
 
                     break;
 
-                case ((int)Data.Item.BOOSTER_PACK_SHIELD):
+                case ((int)Data.BoosterPackItemIDs.SHIELD):
                     if (LocalStore.instance.boosterShieldCount == -1)
                     {
                         boosterShieldCount = count;
@@ -213,8 +213,8 @@ public class SceneController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the splash wait time is used below; the company logo wait time is read and then left
-    /// unused.
+    /// The company logo and then the splash screen each stay for their configured wait time before
+    /// the main menu shows.
     /// </summary>
     IEnumerator _Init()
     {
@@ -228,6 +228,10 @@ public class SceneController : MonoBehaviour
         itemData = Items.instance.GetItemByName("GAME_CONFIGS", "SPLASH_SCREEN_WINDOW_WAIT_TIME");
         if (itemData != null)
             splashScreenWindowWaitTime = Utils.GetFloat(itemData.data, new List<string> { "data", "C", "v" }, 1f);
+
+        UIController.instance.ShowCompanyLogoWindow();
+        yield return new WaitForSeconds(companyLogoWindowWaitTime);
+        CompanyLogoWindowCtrl.instance.Close();
 
         UIController.instance.ShowSplashScreenWindow();
         yield return new WaitForSeconds(splashScreenWindowWaitTime);
@@ -331,19 +335,19 @@ public class SceneController : MonoBehaviour
     {
         switch (unitId)
         {
-            case ((int)Data.Unit.SOLDIER):
+            case ((int)Data.SceneItemIDs.SOLDIER):
                 return this.soldierMaxCount;
 
-            case ((int)Data.Unit.OFFICER):
+            case ((int)Data.SceneItemIDs.OFFICER):
                 return this.officerMaxCount;
 
-            case ((int)Data.Unit.FLAMETHROWERGUY):
+            case ((int)Data.SceneItemIDs.FLAMETHROWER):
                 return this.flamethrowerMaxCount;
 
-            case ((int)Data.Unit.SNIPER):
+            case ((int)Data.SceneItemIDs.SNIPER):
                 return this.sniperMaxCount;
 
-            case ((int)Data.Unit.MACHINEGUNGUY):
+            case ((int)Data.SceneItemIDs.MACHINEGUNGUY):
                 return this.machinegunguyMaxCount;
 
             default:
@@ -623,7 +627,7 @@ public class SceneController : MonoBehaviour
         return null;
     }
 
-    public GameObject ShowParticle(string prefabName, Vector3 position, bool flip, float time)
+    public GameObject ShowParticle(string prefabName, Vector3 position, bool flip = false, float time = 2f)
     {
         GameObject particle = GetParticleByName(prefabName);
         GameObject instance = Utils.CreateInstance(particle, ParticlesContainer, true);
@@ -656,7 +660,7 @@ public class SceneController : MonoBehaviour
         Data.SceneItemData specialItemData = Items.instance.GetSceneItemById(itemId);
         if (_IsSatisfyingRequirement(specialItemData))
         {
-            if (specialItemData.itemId == ((int)Data.Item.SPECIAL_GAS_MASK))
+            if (specialItemData.itemId == ((int)Data.SceneItemIDs.MASK))
             {
                 if (!isGasAttack)
                     UIController.instance.ShowMessageLog("No Gas Attack!", Color.yellow, false);
@@ -678,7 +682,7 @@ public class SceneController : MonoBehaviour
                     UIController.instance.ShowMessageLog("Already used!", Color.yellow, false);
             }
             
-            if (specialItemData.itemId == ((int)Data.Item.SPECIAL_ARTILLERY))
+            if (specialItemData.itemId == ((int)Data.SceneItemIDs.USER_ARTILLERY))
             {
                 if (!isOnArtilleryMode)
                 {
@@ -688,7 +692,7 @@ public class SceneController : MonoBehaviour
         }
         else
         {
-            if (specialItemData.itemId == ((int)Data.Item.SPECIAL_ARTILLERY))
+            if (specialItemData.itemId == ((int)Data.SceneItemIDs.USER_ARTILLERY))
                 UIController.instance.ShowMessageLog("No Officer!", Color.yellow, false);
         }
     }
@@ -742,7 +746,7 @@ public class SceneController : MonoBehaviour
     {
         // The officer furthest along X directs the artillery. If no officer is active, artillery
         // mode still starts without a controller.
-        List<SceneItemBaseCtrl> officers = GetUserUnits(((int)Data.Unit.OFFICER));
+        List<SceneItemBaseCtrl> officers = GetUserUnits(((int)Data.SceneItemIDs.OFFICER));
 
         SceneItemBaseCtrl officerWithHighestX = null;
         float posX = -9999;
@@ -855,7 +859,7 @@ public class SceneController : MonoBehaviour
 
         switch (itemId)
         {
-            case ((int)Data.Item.BOOSTER_PACK_ATTACK_2X):
+            case ((int)Data.BoosterPackItemIDs.ATTACK_2X):
                 if (!isAttack2XBoosterPackActive)
                 {
                     count = boosterAttack2XCount;
@@ -865,7 +869,7 @@ public class SceneController : MonoBehaviour
                 }
                 break;
 
-            case ((int)Data.Item.BOOSTER_PACK_PRODUCTION_2X):
+            case ((int)Data.BoosterPackItemIDs.PRODUCTION_2X):
                 if (!isProduction2XBoosterPackActive)
                 {
                     count = boosterProduction2XCount;
@@ -875,7 +879,7 @@ public class SceneController : MonoBehaviour
                 }
                 break;
 
-            case ((int)Data.Item.BOOSTER_PACK_SHIELD):
+            case ((int)Data.BoosterPackItemIDs.SHIELD):
                 if (!isShieldBoosterPackActive)
                 {
                     count = boosterShieldCount;
@@ -900,17 +904,17 @@ public class SceneController : MonoBehaviour
 
             switch (itemId)
             {
-                case ((int)Data.Item.BOOSTER_PACK_PRODUCTION_2X):
+                case ((int)Data.BoosterPackItemIDs.PRODUCTION_2X):
                     _dropProduction2XCoroutine = _DropBoosterCoroutine(boosterPackItemData);
                     StartCoroutine(_dropProduction2XCoroutine);
                     break;
 
-                case ((int)Data.Item.BOOSTER_PACK_ATTACK_2X):
+                case ((int)Data.BoosterPackItemIDs.ATTACK_2X):
                     _dropAttack2XCoroutine = _DropBoosterCoroutine(boosterPackItemData);
                     StartCoroutine(_dropAttack2XCoroutine);
                     break;
 
-                case ((int)Data.Item.BOOSTER_PACK_SHIELD):
+                case ((int)Data.BoosterPackItemIDs.SHIELD):
                     _dropShieldCoroutine = _DropBoosterCoroutine(boosterPackItemData);
                     StartCoroutine(_dropShieldCoroutine);
                     break;
@@ -928,9 +932,9 @@ public class SceneController : MonoBehaviour
         {
             // The purchase window opens only when the pack was refused for lack of stock, not
             // because the booster is already running.
-            if((itemId == ((int)Data.Item.BOOSTER_PACK_PRODUCTION_2X) && !isProduction2XBoosterPackActive) || 
-                (itemId == ((int)Data.Item.BOOSTER_PACK_ATTACK_2X) && !isAttack2XBoosterPackActive) || 
-                (itemId == ((int)Data.Item.BOOSTER_PACK_SHIELD) && !isShieldBoosterPackActive))
+            if((itemId == ((int)Data.BoosterPackItemIDs.PRODUCTION_2X) && !isProduction2XBoosterPackActive) || 
+                (itemId == ((int)Data.BoosterPackItemIDs.ATTACK_2X) && !isAttack2XBoosterPackActive) || 
+                (itemId == ((int)Data.BoosterPackItemIDs.SHIELD) && !isShieldBoosterPackActive))
                 UIController.instance.ShowBoosterPackPurchaseWindow(itemId, OnSuccess);
         }
 
@@ -945,15 +949,15 @@ public class SceneController : MonoBehaviour
     {
         switch (boosterPackItemData.itemId)
         {
-            case ((int)Data.Item.BOOSTER_PACK_PRODUCTION_2X):
+            case ((int)Data.BoosterPackItemIDs.PRODUCTION_2X):
                 isProduction2XBoosterPackActive = true;
                 break;
 
-            case ((int)Data.Item.BOOSTER_PACK_ATTACK_2X):
+            case ((int)Data.BoosterPackItemIDs.ATTACK_2X):
                 isAttack2XBoosterPackActive = true;
                 break;
 
-            case ((int)Data.Item.BOOSTER_PACK_SHIELD):
+            case ((int)Data.BoosterPackItemIDs.SHIELD):
                 isShieldBoosterPackActive = true;
                 break;
 
@@ -965,17 +969,17 @@ public class SceneController : MonoBehaviour
 
         switch (boosterPackItemData.itemId)
         {
-            case ((int)Data.Item.BOOSTER_PACK_PRODUCTION_2X):
+            case ((int)Data.BoosterPackItemIDs.PRODUCTION_2X):
                 isProduction2XBoosterPackActive = false;
                 _dropProduction2XCoroutine = null;
                 break;
 
-            case ((int)Data.Item.BOOSTER_PACK_ATTACK_2X):
+            case ((int)Data.BoosterPackItemIDs.ATTACK_2X):
                 isAttack2XBoosterPackActive = false;
                 _dropAttack2XCoroutine = null;
                 break;
 
-            case ((int)Data.Item.BOOSTER_PACK_SHIELD):
+            case ((int)Data.BoosterPackItemIDs.SHIELD):
                 isShieldBoosterPackActive = false;
                 _dropShieldCoroutine = null;
                 break;
@@ -997,17 +1001,17 @@ public class SceneController : MonoBehaviour
         {
             switch (boosterPackItemData.itemId)
             {
-                case ((int)Data.Item.BOOSTER_PACK_PRODUCTION_2X):
+                case ((int)Data.BoosterPackItemIDs.PRODUCTION_2X):
                     boosterProduction2XCount++;
                     LocalStore.instance.SetData("booster_production_2x_count", boosterProduction2XCount);
                     break;
 
-                case ((int)Data.Item.BOOSTER_PACK_ATTACK_2X):
+                case ((int)Data.BoosterPackItemIDs.ATTACK_2X):
                     boosterAttack2XCount++;
                     LocalStore.instance.SetData("booster_attack_2x_count", boosterAttack2XCount);
                     break;
 
-                case ((int)Data.Item.BOOSTER_PACK_SHIELD):
+                case ((int)Data.BoosterPackItemIDs.SHIELD):
                     boosterShieldCount++;
                     LocalStore.instance.SetData("booster_shield_2x_count", boosterShieldCount);
                     break;

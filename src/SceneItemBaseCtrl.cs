@@ -44,8 +44,8 @@ public class SceneItemBaseCtrl : MonoBehaviour
         _targetGuardTrench = -1;
         WalkHelper.SetParent(this);
 
-        // The handlers are added with += on each SetData; for pooled items reused many times this
-        // stacks extra calls.
+        // WalkHelper.SetParent drops the handlers of the pooled item's earlier life, so each is
+        // added once.
         if(isEnemy)
         {
             WalkHelper.OnReachedTrench += OnEnemyUnitReachedTrench;

@@ -21,7 +21,7 @@ public class SoundController : MonoBehaviour
         isSoundOn = true;
     }
 
-    public void PlaySound(string name, bool loop, float volume)
+    public void PlaySound(string name, bool loop = false, float volume = 1f)
     {
         PlaySound(SceneController.instance.GetSoundByName(name), loop, volume);
     }

@@ -138,8 +138,7 @@ public class StageItemBaseCtrl : MonoBehaviour
 					yield return new WaitForSeconds (0.25f);
 				}
 			}
-			// Both bounds are the minimum, so the wait is always waveRepeatationTimeMin.
-			float waitTime = Random.Range (this.levelData.waveRepeatationTimeMin, this.levelData.waveRepeatationTimeMin);
+			float waitTime = Random.Range (this.levelData.waveRepeatationTimeMin, this.levelData.waveRepeatationTimeMax);
 			yield return new WaitForSeconds (waitTime);
 		}
 	}

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Utilities class that has helper functions.
 /// </summary>
-public class Utils
+public static class Utils
 {
     //SPAWN GO
 
@@ -20,7 +20,7 @@ public class Utils
 
     //JSON HELPERS
 
-    public static JSONObject GetObject(JSONObject data, List<string> path, JSONObject def)
+    public static JSONObject GetObject(this JSONObject data, List<string> path, JSONObject def = null)
     {
         // Walks the path one key at a time and returns def as soon as a key is missing. An empty
         // path returns data itself.
@@ -38,7 +38,7 @@ public class Utils
         return data;
     }
 
-    public static bool GetBool(JSONObject data, List<string> path, bool def)
+    public static bool GetBool(this JSONObject data, List<string> path, bool def = false)
     {
         foreach (string key in path)
         {
@@ -56,7 +56,7 @@ public class Utils
         return (int)data.n == 1;
     }
 
-    public static int GetInt(JSONObject data, List<string> path, int def)
+    public static int GetInt(this JSONObject data, List<string> path, int def = 0)
     {
         foreach (string key in path)
         {
@@ -73,7 +73,7 @@ public class Utils
         return (int)data.n;
     }
 
-    public static float GetFloat(JSONObject data, List<string> path, float def)
+    public static float GetFloat(this JSONObject data, List<string> path, float def = 0f)
     {
         foreach (string key in path)
         {
@@ -89,7 +89,7 @@ public class Utils
         return data.n;
     }
 
-    public static string GetString(JSONObject data, List<string> path, string def)
+    public static string GetString(this JSONObject data, List<string> path, string def = null)
     {
         foreach (string key in path)
         {
@@ -103,5 +103,10 @@ public class Utils
             }
         }
         return data.str;
+    }
+
+    public static string GetString(this JSONObject data, string key, string def = null)
+    {
+        return GetString(data, new List<string> { key }, def);
     }
 }

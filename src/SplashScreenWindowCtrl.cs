@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SplashScreenWindowCtrl : ClosableWindowCtrl
+{
+	public static SplashScreenWindowCtrl instance;
+
+	void Awake()
+	{
+		instance = this;
+	}
+}

@@ -1,0 +1,77 @@
+// Stand-in for the JSONObject plug-in: a JSON value tree parsed with System.Text.Json.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.Json;
+
+public class JSONObject
+{
+	public JsonValueKind type = JsonValueKind.Null;
+	public List<string> keys;
+	public List<JSONObject> list = new List<JSONObject>();
+	public string str;
+	public long i;
+	double _number;
+
+	public float n => (float)_number;
+	public float f => (float)_number;
+	public bool b => type == JsonValueKind.True;
+	public bool IsNull => type == JsonValueKind.Null;
+
+	public JSONObject(string text)
+	{
+		try
+		{
+			using var document = JsonDocument.Parse(text);
+			Load(document.RootElement);
+		}
+		catch (JsonException) { }
+	}
+
+	JSONObject(JsonElement element) => Load(element);
+
+	void Load(JsonElement e)
+	{
+		type = e.ValueKind;
+		switch (type)
+		{
+			case JsonValueKind.Object:
+				keys = new List<string>();
+				foreach (var p in e.EnumerateObject())
+				{
+					keys.Add(p.Name);
+					list.Add(new JSONObject(p.Value));
+				}
+				break;
+			case JsonValueKind.Array:
+				list.AddRange(e.EnumerateArray().Select(x => new JSONObject(x)));
+				break;
+			case JsonValueKind.String:
+				str = e.GetString();
+				break;
+			case JsonValueKind.Number:
+				_number = e.GetDouble();
+				i = e.TryGetInt64(out var l) ? l : (long)_number;
+				break;
+		}
+	}
+
+	public JSONObject this[string key] => GetField(key);
+
+	public JSONObject GetField(string key)
+	{
+		int x = keys?.IndexOf(key) ?? -1;
+		return x < 0 ? null : list[x];
+	}
+
+	public override string ToString() => type switch
+	{
+		JsonValueKind.Object => "{" + string.Join(",", keys.Select((k, x) => JsonSerializer.Serialize(k) + ":" + list[x])) + "}",
+		JsonValueKind.Array => "[" + string.Join(",", list) + "]",
+		JsonValueKind.String => JsonSerializer.Serialize(str),
+		JsonValueKind.Number => i == _number ? i.ToString(CultureInfo.InvariantCulture) : _number.ToString(CultureInfo.InvariantCulture),
+		JsonValueKind.True => "true",
+		JsonValueKind.False => "false",
+		_ => "null",
+	};
+}
