@@ -96,6 +96,7 @@ namespace UnityEngine
 			Screen.width = 1280;
 			Screen.height = 720;
 			EventSystems.EventSystem.hostPointerOverUI = false;
+			AudioListener.volume = 1f;
 			PlayerPrefs.Reload();
 		}
 	}
