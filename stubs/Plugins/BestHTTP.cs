@@ -20,12 +20,10 @@ namespace BestHTTP
 	{
 		static readonly HttpClient Client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
-		public Uri Uri { get; }
-		public HTTPMethods MethodType { get; }
 		public TimeSpan Timeout = TimeSpan.FromSeconds(60);
+		public Uri Uri { get; }
 		public HTTPRequestStates State { get; private set; }
-		public HTTPResponse Response { get; private set; }
-		public Exception Exception { get; private set; }
+		readonly HTTPMethods _methodType;
 		readonly OnRequestFinishedDelegate _callback;
 
 		public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
@@ -33,7 +31,7 @@ namespace BestHTTP
 		public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
 		{
 			Uri = uri;
-			MethodType = methodType;
+			_methodType = methodType;
 			_callback = callback;
 		}
 
@@ -47,49 +45,46 @@ namespace BestHTTP
 		async Task Run()
 		{
 			HTTPRequestStates state;
+			HTTPResponse response = null;
 			using var timeout = new CancellationTokenSource(Timeout);
 			try
 			{
-				using var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri);
+				using var message = new HttpRequestMessage(new HttpMethod(_methodType.ToString().ToUpperInvariant()), Uri);
 				using var answer = await Client.SendAsync(message, timeout.Token);
 				var data = await answer.Content.ReadAsByteArrayAsync(timeout.Token);
 				var headers = answer.Headers.Concat(answer.Content.Headers)
 					.ToDictionary(h => h.Key.ToLowerInvariant(), h => h.Value.ToList());
-				Response = new HTTPResponse((int)answer.StatusCode, data, headers);
+				response = new HTTPResponse(data, headers);
 				state = HTTPRequestStates.Finished;
 			}
 			catch (OperationCanceledException) when (timeout.IsCancellationRequested)
 			{
 				state = HTTPRequestStates.TimedOut;
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				Exception = e;
 				state = HTTPRequestStates.Error;
 			}
 			PlayerLoop.Post(() =>
 			{
 				State = state;
-				_callback?.Invoke(this, Response);
+				_callback?.Invoke(this, response);
 			});
 		}
 	}
 
 	public class HTTPResponse
 	{
-		public int StatusCode { get; }
 		public byte[] Data { get; }
 		public Dictionary<string, List<string>> Headers { get; }
 		string _text;
 
-		public HTTPResponse(int statusCode, byte[] data, Dictionary<string, List<string>> headers)
+		public HTTPResponse(byte[] data, Dictionary<string, List<string>> headers)
 		{
-			StatusCode = statusCode;
 			Data = data;
 			Headers = headers;
 		}
 
-		public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
 		public string DataAsText => _text ??= Encoding.UTF8.GetString(Data);
 
 		public Texture2D DataAsTexture2D

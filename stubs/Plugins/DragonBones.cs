@@ -3,20 +3,13 @@ using UnityEngine;
 
 namespace DragonBones
 {
-	public class AnimationState
-	{
-		public string name;
-		public int playTimes;
-	}
-
 	public class Animation
 	{
 		public string lastAnimationName { get; private set; }
 
-		public AnimationState Play(string animationName, int playTimes = -1)
+		public void Play(string animationName, int playTimes = -1)
 		{
 			lastAnimationName = animationName;
-			return new AnimationState { name = animationName, playTimes = playTimes };
 		}
 	}
 

@@ -1,12 +1,10 @@
 // Stand-in for the JSONObject plug-in: a JSON value tree parsed with System.Text.Json.
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text.Json;
 
 public class JSONObject
 {
-	public JsonValueKind type = JsonValueKind.Null;
 	public List<string> keys;
 	public List<JSONObject> list = new List<JSONObject>();
 	public string str;
@@ -15,8 +13,6 @@ public class JSONObject
 
 	public float n => (float)_number;
 	public float f => (float)_number;
-	public bool b => type == JsonValueKind.True;
-	public bool IsNull => type == JsonValueKind.Null;
 
 	public JSONObject(string text)
 	{
@@ -32,8 +28,7 @@ public class JSONObject
 
 	void Load(JsonElement e)
 	{
-		type = e.ValueKind;
-		switch (type)
+		switch (e.ValueKind)
 		{
 			case JsonValueKind.Object:
 				keys = new List<string>();
@@ -63,15 +58,4 @@ public class JSONObject
 		int x = keys?.IndexOf(key) ?? -1;
 		return x < 0 ? null : list[x];
 	}
-
-	public override string ToString() => type switch
-	{
-		JsonValueKind.Object => "{" + string.Join(",", keys.Select((k, x) => JsonSerializer.Serialize(k) + ":" + list[x])) + "}",
-		JsonValueKind.Array => "[" + string.Join(",", list) + "]",
-		JsonValueKind.String => JsonSerializer.Serialize(str),
-		JsonValueKind.Number => i == _number ? i.ToString(CultureInfo.InvariantCulture) : _number.ToString(CultureInfo.InvariantCulture),
-		JsonValueKind.True => "true",
-		JsonValueKind.False => "false",
-		_ => "null",
-	};
 }

@@ -13,12 +13,7 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Transform()) { }
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		internal GameObject(string name, Transform transform)
 		{
@@ -154,7 +149,7 @@ namespace UnityEngine
 			foreach (GameObject go in PlayerLoop.Objects)
 			{
 				if (go._destroyed || go._name != parts[0] || (rootOnly && go._transform._parent != null) || !go.activeInHierarchy) continue;
-				Transform found = Transform.Walk(go._transform, parts, 1, true);
+				Transform found = Transform.Walk(go._transform, parts, 1);
 				if (found != null) return found._gameObject;
 			}
 			return null;

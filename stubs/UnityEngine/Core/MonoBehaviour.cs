@@ -90,18 +90,12 @@ namespace UnityEngine
 				if (c.owner == this && c.routine == routine) c.done = true;
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null && routine.owner == this) routine.done = true;
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in PlayerLoop.Coroutines)
 				if (c.owner == this) c.done = true;
 		}
 
-		public void Invoke(string methodName, float time) => AddInvoke(methodName, time, -1f);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => AddInvoke(methodName, time, repeatRate);
 
 		void AddInvoke(string methodName, float time, float rate) =>
@@ -114,13 +108,6 @@ namespace UnityEngine
 			foreach (PlayerLoop.Invocation i in PlayerLoop.Invokes)
 				if (i.owner == this && (methodName == null || i.method == methodName)) i.cancelled = true;
 		}
-
-		public bool IsInvoking() => IsInvoking(null);
-
-		public bool IsInvoking(string methodName) =>
-			PlayerLoop.Invokes.Exists(i => !i.cancelled && i.owner == this && (methodName == null || i.method == methodName));
-
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class YieldInstruction { }
@@ -164,8 +151,6 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{

@@ -20,10 +20,8 @@ namespace UnityEngine
 			set { if (this is Component c) c._gameObject._name = value; else _name = value; }
 		}
 
-		public int GetInstanceID() => _id;
 		public override int GetHashCode() => _id;
 		public override bool Equals(object other) => (other == null || other is Object) && this == (Object)other;
-		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		public static bool operator ==(Object a, Object b)
 		{
@@ -38,12 +36,6 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj) { if (obj) obj.DestroyNow(); }
 		internal virtual void DestroyNow() => _destroyed = true;
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			T[] all = FindObjectsOfType<T>();
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			var found = new List<T>();
@@ -57,14 +49,10 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, true, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-			(T)Clone(original, parent, worldPositionStays, null, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-			(T)Clone(original, null, true, position, rotation);
+			(T)Clone(original, parent, worldPositionStays);
 
-		static Object Clone(Object original, Transform parent, bool stays, Vector3? position, Quaternion? rotation)
+		static Object Clone(Object original, Transform parent, bool stays)
 		{
 			GameObject src = original as GameObject ?? ((Component)original)._gameObject;
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -80,8 +68,8 @@ namespace UnityEngine
 			t.Attach(parent);
 			if (parent == null || stays)
 			{
-				t.position = position ?? s.position;
-				t.rotation = rotation ?? s.rotation;
+				t.position = s.position;
+				t.rotation = s.rotation;
 				t.localScale = parent == null ? s.lossyScale : Transform.Divide(s.lossyScale, parent.lossyScale);
 			}
 			if (copy.activeInHierarchy) copy.Propagate(true);

@@ -7,15 +7,12 @@ namespace UnityEngine
 
 		public static float time => (float)_time;
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 		public static float realtimeSinceStartup => (float)_realtime;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
 			deltaTime = dt * timeScale;
 			_time += deltaTime;
 			_realtime += dt;
@@ -25,7 +22,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			_time = _realtime = 0;
-			deltaTime = unscaledDeltaTime = 0f;
+			deltaTime = 0f;
 			timeScale = 1f;
 			frameCount = 0;
 		}
@@ -35,7 +32,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -52,7 +48,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) => button == 0 && _up;
 		public static int touchCount => _touches.Length;
 		public static Touch GetTouch(int index) => _touches[index];
-		public static Touch[] touches => (Touch[])_touches.Clone();
 
 		public static void SetMouse(Vector3 position, bool pressed)
 		{

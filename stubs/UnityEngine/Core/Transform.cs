@@ -15,8 +15,7 @@ namespace UnityEngine
 		internal Vector3 _localScale = Vector3.one;
 
 		public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
-		public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
-		public Vector3 localScale { get => _localScale; set => _localScale = value; }
+		public Vector3 localScale { set => _localScale = value; }
 		public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 
 		public Vector3 position
@@ -33,17 +32,11 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 forward => rotation * Vector3.forward;
 
-		public Transform parent { get => _parent; set => SetParent(value, true); }
-		public Transform root => _parent == null ? this : _parent.root;
+		public Transform parent => _parent;
 		public int childCount => _children.Count;
 		public Transform GetChild(int index) => _children[index];
 		public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
-
-		public void SetParent(Transform parent) => SetParent(parent, true);
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -68,9 +61,7 @@ namespace UnityEngine
 			parent?._children.Add(this);
 		}
 
-		public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
 		public void SetSiblingIndex(int index)
 		{
@@ -79,15 +70,13 @@ namespace UnityEngine
 			_parent._children.Insert(System.Math.Clamp(index, 0, _parent._children.Count), this);
 		}
 
-		public Transform Find(string name) => Walk(this, name.Split('/'), 0, false);
-
-		internal static Transform Walk(Transform t, string[] parts, int i, bool activeOnly)
+		internal static Transform Walk(Transform t, string[] parts, int i)
 		{
 			if (i == parts.Length) return t;
 			foreach (Transform c in t._children)
 			{
-				if (c._gameObject._name != parts[i] || (activeOnly && !c._gameObject._activeSelf)) continue;
-				Transform found = Walk(c, parts, i + 1, activeOnly);
+				if (c._gameObject._name != parts[i] || !c._gameObject._activeSelf) continue;
+				Transform found = Walk(c, parts, i + 1);
 				if (found != null) return found;
 			}
 			return null;
@@ -112,20 +101,9 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
 		public void Translate(Vector3 translation, Space relativeTo) =>
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-
-		public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) _localRotation = _localRotation * q;
-			else rotation = q * rotation;
-		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
@@ -156,11 +134,5 @@ namespace UnityEngine
 		[SerializeField] Vector2 _sizeDelta = new Vector2(100f, 100f);
 
 		public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
-
-		public Vector2 anchoredPosition
-		{
-			get => new Vector2(localPosition.x, localPosition.y);
-			set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-		}
 	}
 }

@@ -5,9 +5,6 @@ namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        public bool playOnAwake = true;
-        [SerializeField] internal float _duration = 5f;
-        [SerializeField] internal bool _loop = true;
         [SerializeField] internal MinMaxCurve _startSpeed = 5f;
         [SerializeField] internal MinMaxCurve _startLifetime = 5f;
         bool _playing;
@@ -33,10 +30,8 @@ namespace UnityEngine
 
             internal MainModule(ParticleSystem system) { _system = system; }
 
-            public float duration { get => _system._duration; set => _system._duration = value; }
-            public bool loop { get => _system._loop; set => _system._loop = value; }
-            public MinMaxCurve startSpeed { get => _system._startSpeed; set => _system._startSpeed = value; }
-            public MinMaxCurve startLifetime { get => _system._startLifetime; set => _system._startLifetime = value; }
+            public MinMaxCurve startSpeed { set => _system._startSpeed = value; }
+            public MinMaxCurve startLifetime { set => _system._startLifetime = value; }
         }
 
         [Serializable]

@@ -18,8 +18,6 @@ namespace UnityEngine
         public Vector3 point;
         public float distance;
         public Collider collider;
-
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Collider : Component
@@ -83,13 +81,7 @@ namespace UnityEngine
             Names[8] = "RaycastCollider";
         }
 
-        public int value;
-
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-
         public static int NameToLayer(string name) => Array.IndexOf(Names, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] ?? "" : "";
 
         public static int GetMask(params string[] names)
         {

@@ -3,14 +3,10 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
     }
 
-    public class SpriteRenderer : Renderer
-    {
-        public Color color = Color.white;
-    }
+    public class SpriteRenderer : Renderer { }
 
     public static class Gizmos
     {

@@ -12,8 +12,6 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool isInitialized => true;
-
         public static bool IsReady(string placementId) => placementId == "rewardedVideo";
 
         public static void Show(string placementId, ShowOptions options)

@@ -1,6 +1,4 @@
 // Stand-in for the analytics service: events are accepted and go nowhere.
-using System.Collections.Generic;
-
 namespace UnityEngine.Analytics
 {
     public enum AnalyticsResult { Ok }
@@ -8,7 +6,5 @@ namespace UnityEngine.Analytics
     public static class Analytics
     {
         public static AnalyticsResult CustomEvent(string customEventName) => AnalyticsResult.Ok;
-
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) => AnalyticsResult.Ok;
     }
 }

@@ -5,9 +5,8 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
-        public string url { get; }
         public byte[] bytes { get; } = new byte[0];
         public string error { get; }
         public bool isDone => true;
@@ -17,7 +16,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url;
@@ -28,7 +26,5 @@ namespace UnityEngine
                 error = e.Message;
             }
         }
-
-        public void Dispose() { }
     }
 }

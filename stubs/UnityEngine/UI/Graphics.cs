@@ -7,7 +7,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_Color = Color.white;
 
-        public virtual Color color { get => m_Color; set => m_Color = value; }
+        public virtual Color color { set => m_Color = value; }
     }
 
     public class MaskableGraphic : Graphic { }
@@ -15,10 +15,8 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
-        [SerializeField] int m_FontSize = 14;
 
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
     }
 }
 
