@@ -96,6 +96,8 @@ public class TutorialController : MonoBehaviour {
 	{
 		this.isTutorialPlaying = true;
 
+		UIController.instance.ShowTutorialWindow (tutorialItem.itemId);
+
 		this._StopTutorialCoroutines ();
 
 		this._tutorialCoroutine = this._PlayTutorial (tutorialItem);

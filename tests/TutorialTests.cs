@@ -37,6 +37,9 @@ public class TutorialTests : GameTest
 		StartLevel(1, true);
 		Program.Wait(1.1f);
 		AssertStep("FIRST DEPLOY SOME SOLDIERS!", At(Bottom + "ButtonSoldier"), 0);
+		Assert.Equal("Deploy soldiers and move them from trench to trench", GameObject.Find("TutorialWindow(Clone)/TextDescription").GetComponent<Text>().text);
+		Click("TutorialWindow(Clone)/ButtonOk");
+		Assert.False(IsShown("TutorialWindow(Clone)"));
 		Assert.False(Program.Click(Bottom + "ButtonOfficer"));
 		Assert.False(IsShown(Boosters + "ButtonShield"));
 		Click(Overlay + "ButtonPause");
