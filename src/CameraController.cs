@@ -173,6 +173,7 @@ public class CameraController : MonoBehaviour
         }
         else
         {
+            isDesktop = false;
             // When the first touch ends, that frame counts as zero touches.
             if(Input.GetTouch(0).phase == TouchPhase.Ended)
             {
@@ -217,9 +218,9 @@ public class CameraController : MonoBehaviour
 		delta.y = 0f;
         delta.z = 0f;
 
-        // If both points are the no-hit sentinel, infinity minus infinity gives NaN, and the move
-        // is skipped.
-        if (Single.IsNaN(delta.x))
+        // If either point is the no-hit sentinel, the delta is infinite or NaN, and the move is
+        // skipped.
+        if (Single.IsNaN(delta.x) || Single.IsInfinity(delta.x))
         {
             //camera was jumping
             Debug.LogError("camera jumped!");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class Data
@@ -116,10 +117,9 @@ public class Data
             if (attackTimings != null)
             {
                 // Timings come as "min:max:cycles", for example "0.2:0.8:3". A value with fewer
-                // than three parts throws, and parsing follows the current culture's decimal
-                // separator.
-                this.attackStartTimeMin = float.Parse(attackTimings.Split(':')[0]);
-                this.attackStartTimeMax = float.Parse(attackTimings.Split(':')[1]);
+                // than three parts throws.
+                this.attackStartTimeMin = float.Parse(attackTimings.Split(':')[0], CultureInfo.InvariantCulture);
+                this.attackStartTimeMax = float.Parse(attackTimings.Split(':')[1], CultureInfo.InvariantCulture);
                 this.attackCycles = int.Parse(attackTimings.Split(':')[2]);
             }
 
@@ -215,15 +215,15 @@ public class Data
             string s = this.data.GetString(new List<string>() { "C", "wrt" }, string.Empty);
             if (!string.IsNullOrEmpty(s))
             {
-                this.waveRepeatationTimeMin = float.Parse(s.Split(':')[0]);
-                this.waveRepeatationTimeMax = float.Parse(s.Split(':')[1]);
+                this.waveRepeatationTimeMin = float.Parse(s.Split(':')[0], CultureInfo.InvariantCulture);
+                this.waveRepeatationTimeMax = float.Parse(s.Split(':')[1], CultureInfo.InvariantCulture);
             }
 
             s = this.data.GetString(new List<string>() { "C", "wt" }, string.Empty);
             if (!string.IsNullOrEmpty(s))
             {
-                this.waitTimeMin = float.Parse(s.Split(':')[0]);
-                this.waitTimeMax = float.Parse(s.Split(':')[1]);
+                this.waitTimeMin = float.Parse(s.Split(':')[0], CultureInfo.InvariantCulture);
+                this.waitTimeMax = float.Parse(s.Split(':')[1], CultureInfo.InvariantCulture);
             }
 
             this.prefabName = this.data.GetString(new List<string>() { "C", "pn" }, string.Empty);
@@ -365,7 +365,7 @@ public class Data
             {
                 // Offset is "x:y"; a value without a colon throws.
                 var split2 = offsetData.Split(':');
-                this.offset = new Vector2(float.Parse(split2[0]), float.Parse(split2[1]));
+                this.offset = new Vector2(float.Parse(split2[0], CultureInfo.InvariantCulture), float.Parse(split2[1], CultureInfo.InvariantCulture));
             }
 
             this.eventName = this.data.GetString(new List<string>() { "C", "evtn" }, string.Empty);
@@ -402,10 +402,10 @@ public class Data
             // Rect is "x,y,width,height" with comma separators.
             var rectData = data["rect"].str.Split(',');
             this.rect = new Rect();
-            this.rect.x = float.Parse(rectData[0]);
-            this.rect.y = float.Parse(rectData[1]);
-            this.rect.width = float.Parse(rectData[2]);
-            this.rect.height = float.Parse(rectData[3]);
+            this.rect.x = float.Parse(rectData[0], CultureInfo.InvariantCulture);
+            this.rect.y = float.Parse(rectData[1], CultureInfo.InvariantCulture);
+            this.rect.width = float.Parse(rectData[2], CultureInfo.InvariantCulture);
+            this.rect.height = float.Parse(rectData[3], CultureInfo.InvariantCulture);
 
             this.textureWidth = (int)data["texture_width"].n;
             this.textureHeight = (int)data["texture_height"].n;

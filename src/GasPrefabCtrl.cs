@@ -28,10 +28,12 @@ public class GasPrefabCtrl : SceneItemPrefabCtrl
 
         _currentState = state;
 
-        if (Particle != null)
+        if (Particle == null)
         {
-            Particle.SetActive(state == Data.State.ATTACK);
+            return;
         }
+
+        Particle.SetActive(state == Data.State.ATTACK);
 
         var particleSystem = Particle.GetComponent<ParticleSystem>();
         var particleSystemMain = particleSystem.main;

@@ -78,6 +78,11 @@ public class IO
             }
         );
 
+        if (postData != null)
+        {
+            request.RawData = System.Text.Encoding.UTF8.GetBytes(postData.ToString());
+        }
+
         // Requests give up after ten seconds and then take the failure path.
         request.Timeout = TimeSpan.FromSeconds(10);
         request.Send();
@@ -89,11 +94,15 @@ public class IO
             new Uri(url),
             delegate(HTTPRequest req, HTTPResponse response)
             {
-                // Size 0 is a placeholder; LoadImage resizes the texture to the image data. No
-                // request state is checked, so response may be null on failure.
-                Texture2D texture = new Texture2D(0, 0, TextureFormat.ETC2_RGBA8, false);
-                texture.LoadImage(response.Data);
-                texture.Apply();
+                // Size 0 is a placeholder; LoadImage resizes the texture to the image data. A
+                // failed request has no response and hands on a null texture.
+                Texture2D texture = null;
+                if (response != null)
+                {
+                    texture = new Texture2D(0, 0, TextureFormat.ETC2_RGBA8, false);
+                    texture.LoadImage(response.Data);
+                    texture.Apply();
+                }
                 if (callback != null)
                 {
                     callback(texture);

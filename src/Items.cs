@@ -63,7 +63,8 @@ public class Items
 		}
 		else
 		{
-			WWW data = new WWW(System.IO.Path.Combine(Application.streamingAssetsPath, "appconfig.txt"));
+			// Android's path is already a URL; elsewhere it is a plain file path, which WWW refuses.
+			WWW data = new WWW(path.Contains("://") ? path : "file://" + path);
 			yield return data;
 
 			if (string.IsNullOrEmpty(data.error))

@@ -761,8 +761,13 @@ public class SceneController : MonoBehaviour
 
         if (officerWithHighestX != null)
         {
+            // The officer of an earlier artillery mode is let go, so its death ends no later one.
+            if (artilleryControllingOfficer != null)
+            {
+                artilleryControllingOfficer.OnItemKilledEvent -= _OnOfficerKilledEvent;
+                artilleryControllingOfficer.OnItemMovedEvent -= _OnOfficerMovedEvent;
+            }
             this.artilleryControllingOfficer = officerWithHighestX;
-            // These handlers are removed again only in _OnOfficerKilledEvent.
             artilleryControllingOfficer.OnItemKilledEvent += _OnOfficerKilledEvent;
             artilleryControllingOfficer.OnItemMovedEvent += _OnOfficerMovedEvent;
         }

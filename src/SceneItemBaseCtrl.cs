@@ -37,6 +37,11 @@ public class SceneItemBaseCtrl : MonoBehaviour
         currentTrenchIndex = -1;
         this.itemData = Items.instance.GetSceneItemById(itemId);
 
+        // Kill and move listeners are cleared on reuse, before SetPosition raises the move event, so
+        // handlers from the pooled item's previous life never fire.
+        OnItemKilledEvent = null;
+        OnItemMovedEvent = null;
+
         SetPosition(position);
 
         RenderHelper.SetParent(this);
@@ -66,11 +71,6 @@ public class SceneItemBaseCtrl : MonoBehaviour
 
         healthPoints = itemData.healthPoints;
         isMaskActivated = false;
-
-        // Kill listeners are cleared on reuse, so handlers from the pooled item's previous life
-        // never fire.
-        OnItemKilledEvent = null;
-        OnItemMovedEvent = null;
 
         Init();
     }

@@ -74,8 +74,8 @@ public class StageItemBaseCtrl : MonoBehaviour
 			StartCoroutine (this._StartShowIntroMessages ());
 		}
 
-		// Subscribed on every call, so calling Init twice without OnDestroy doubles ground-tap
-		// handling.
+		// Init runs again after a tutorial, so the handler is removed first to be added once.
+		CameraController.instance.OnTapGround -= OnTapGround;
 		CameraController.instance.OnTapGround += OnTapGround;
 	}
 

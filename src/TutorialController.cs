@@ -56,12 +56,14 @@ public class TutorialController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Removes the button listeners so a later level does not advance a finished tutorial.
+	/// Removes the button and camera listeners so a later level does not advance a finished tutorial.
 	/// </summary>
 	public void OnLevelUnloaded()
 	{
 		this._StopTutorialCoroutines ();
 		this.isTutorialPlaying = false;
+		CameraController.instance.OnTapGround -= this.OnTapGroundEvent;
+		CameraController.instance.OnCameraReachedRight -= this.OnCameraReachedRightEvent;
 
 		if (TutorialMessageWindowCtrl.instance != null) {
 			TutorialMessageWindowCtrl.instance.Close ();
@@ -185,13 +187,13 @@ public class TutorialController : MonoBehaviour {
 		// Step 2 starts on the fifth click and also on every later one until it removes this
 		// listener.
 		if (this._soldierButtonClickCount >= 5) {
-			StartCoroutine (this._PlayTutorialSoldiersStep2 ());
+			StartCoroutine (this._tutorialCoroutine = this._PlayTutorialSoldiersStep2 ());
 		}
 	}
 
 	public void OnClickTrenchActionButtonListener()
 	{
-		StartCoroutine (this._PlayTutorialSoldiersStep3 ());
+		StartCoroutine (this._tutorialCoroutine = this._PlayTutorialSoldiersStep3 ());
 	}
 
 	void _PlayTutorialArtilleryStep1()
@@ -268,19 +270,19 @@ public class TutorialController : MonoBehaviour {
 	public void OnClickArtilleryButtonListener()
 	{
 		this._artilleryButton.GetComponent<Button> ().onClick.RemoveListener (this.OnClickArtilleryButtonListener);
-		StartCoroutine (this._PlayTutorialArtilleryStep2 ());
+		StartCoroutine (this._tutorialCoroutine = this._PlayTutorialArtilleryStep2 ());
 	}
 
 	public void OnClickOfficerButtonListener()
 	{
 		this._officerButton.GetComponent<Button> ().onClick.RemoveListener (this.OnClickOfficerButtonListener);
-		StartCoroutine (this._PlayTutorialArtilleryStep3 ());
+		StartCoroutine (this._tutorialCoroutine = this._PlayTutorialArtilleryStep3 ());
 	}
 
 	public void OnClickArtilleryButtonFinalListener()
 	{
 		this._artilleryButton.GetComponent<Button> ().onClick.RemoveListener (this.OnClickArtilleryButtonFinalListener);
-		StartCoroutine (this._PlayTutorialArtilleryStep4 ());
+		StartCoroutine (this._tutorialCoroutine = this._PlayTutorialArtilleryStep4 ());
 	}
 
 	public void OnTapGroundEvent(CameraController.CameraEvent evt)
@@ -288,7 +290,7 @@ public class TutorialController : MonoBehaviour {
 		CameraController.instance.OnTapGround -= OnTapGroundEvent;
 		TutorialMessageWindowCtrl.instance.Close ();
 		TutorialArrowCtrl.instance.Close ();
-		StartCoroutine (this._PlayTutorialArtilleryStep5 ());
+		StartCoroutine (this._tutorialCoroutine = this._PlayTutorialArtilleryStep5 ());
 	}
 
 	void _PlayTutorialSwipeStep1()

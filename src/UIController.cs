@@ -123,10 +123,10 @@ public class UIController : MonoBehaviour
 		}
 
 		// The log holds at most three items. At three, the item at index 2 is destroyed before the
-		// new one is added.
+		// new one is added, at once, so a second message in the same frame counts three again.
 		if (MessageLogContainer.transform.childCount == 3)
 		{
-			Destroy(MessageLogContainer.transform.GetChild(2).gameObject);
+			DestroyImmediate(MessageLogContainer.transform.GetChild(2).gameObject);
 		}
 
 		var messageLogItemInstance = Utils.CreateInstance(MessageLogItem, MessageLogContainer, true);

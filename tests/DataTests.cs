@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -39,7 +40,13 @@ public class DataTests : GameTest
 	public void DataParsesTimingsRequirementsTrenchesUnlockLevelOffsetAndTheGettersDefaults()
 	{
 		var item = new Data.SceneItemData();
-		item.SetData(Json("{'id':9,'data':{'A':{'atv':'0.5:1.5:4'},'SI':{'ri':[{'57':2},{'56':3}]}}}"));
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try { item.SetData(Json("{'id':9,'data':{'A':{'atv':'0.5:1.5:4'},'SI':{'ri':[{'57':2},{'56':3}]}}}")); }
+		finally { CultureInfo.CurrentCulture = culture; }
 		Assert.Equal((0.5f, 1.5f, 4), (item.attackStartTimeMin, item.attackStartTimeMax, item.attackCycles));
 		Assert.Equal(new[] { 57, 56 }, item.requiredItems);
 		Assert.Equal(new[] { 2, 3 }, item.numberOfItemsRequired);

@@ -13,6 +13,8 @@ using Xunit;
 
 public class IoTests : GameTest
 {
+	static string _posted;
+
 	static string LocalUrl()
 	{
 		var socket = new TcpListener(IPAddress.Loopback, 0);
@@ -70,6 +72,7 @@ public class IoTests : GameTest
 			HttpListenerContext context;
 			try { context = await server.GetContextAsync(); }
 			catch (Exception) { return; }
+			_posted = new StreamReader(context.Request.InputStream).ReadToEnd();
 			bool image = context.Request.Url.AbsolutePath == "/image.png";
 			context.Response.ContentType = image ? "image/png" : "application/json";
 			context.Response.OutputStream.Write(image ? png : json);
@@ -109,14 +112,20 @@ public class IoTests : GameTest
 		Assert.Equal((3, 2), (cached.width, cached.height));
 		Assert.Equal((3, 2), (fetched.width, fetched.height));
 
+		string posted = null;
+		IO.API(url + "data", HTTPMethods.Post, new JSONObject("{\"name\":\"ann\"}"), r => posted = _posted, () => errors++);
+		Until(() => posted != null);
+		Assert.Equal("{\"name\":\"ann\"}", posted);
+
 		string closed = LocalUrl() + "data";
 		HTTPRequest failed = null;
-		bool answered = false;
+		bool answered = false, textured = false;
 		IO.OnConnectionFailed = r => failed = r;
 		try
 		{
 			IO.API(closed, HTTPMethods.Get, null, r => answered = true, () => errors++);
-			Until(() => errors > 0);
+			IO.RequestGetTexture(closed, t => textured = t == null);
+			Until(() => errors > 0 && textured);
 		}
 		finally
 		{

@@ -31,6 +31,15 @@ public class OverlayTests : GameTest
 		Assert.Equal(money, scene.currentMoney);
 		Assert.Equal(100, scene.totalExpense);
 		Assert.Equal(10, Units(false, 56).Count);
+
+		// The fourth and fifth messages come in the same frame.
+		for (int i = 0; i < 6; i++)
+		{
+			UIController.instance.ShowMessageLog("Message " + i, Color.white);
+			if (i != 3)
+				PlayerLoop.Frame(Program.FrameTime);
+		}
+		Assert.Equal(3, UIController.instance.MessageLogContainer.transform.childCount);
 	}
 
 	[Fact]

@@ -46,6 +46,7 @@ public class RuleTests : GameTest
 		Click(Bottom + "ButtonSoldier");
 		SceneItemBaseCtrl player = Units(false, 56)[0];
 		SceneItemBaseCtrl enemy = Add(56, true, 30);
+		scene.sceneItemPrefabs.OfType<GasPrefabCtrl>().Single().Particle = null;
 		SceneItemBaseCtrl gas = scene.AddAttackBuilding(66, true, new Vector3(38, 0, 0));
 		player.OnReceiveHit(enemy);
 		enemy.OnReceiveHit(player);
@@ -87,7 +88,21 @@ public class RuleTests : GameTest
 		Click(Bottom + "ButtonArtillery");
 		Program.Wait(0.6f);
 		Assert.True(scene.isOnArtilleryMode);
-		Assert.Same(Units(false, 57)[0], scene.artilleryControllingOfficer);
+		SceneItemBaseCtrl first = Units(false, 57)[0];
+		Assert.Same(first, scene.artilleryControllingOfficer);
+
+		Program.Tap(Camera.main.WorldToScreenPoint(first.transform.position).x, 180);
+		Assert.False(scene.isOnArtilleryMode);
+		Click(Bottom + "ButtonOfficer");
+		SceneItemBaseCtrl second = Units(false, 57).Single(o => o != first);
+		second.SetPosition(first.transform.position + Vector3.right);
+		Click(Bottom + "ButtonArtillery");
+		Program.Wait(0.6f);
+		SceneItemBaseCtrl enemy = Add(56, true, 30);
+		while (!first.isDestroyed)
+			first.OnReceiveHit(enemy);
+		Assert.True(scene.isOnArtilleryMode);
+		Assert.Same(second, scene.artilleryControllingOfficer);
 	}
 
 	[Fact]

@@ -118,10 +118,28 @@ public class TutorialTests : GameTest
 		Program.Drag(1200, 300, 900, 300);
 		Program.Wait(1);
 		Assert.True(TutorialController.instance.isTutorialPlaying);
+		float cameraX = Camera.main.transform.position.x;
+		Program.Drag(600, 300, 600, 3000);
+		Assert.Equal(cameraX, Camera.main.transform.position.x);
 		Program.Drag(1200, 300, 100, 300);
 		Program.Drag(1200, 300, 100, 300);
 		AssertPlayed(118);
 		Assert.True(IsShown(Boosters + "ButtonShield"));
 		Click(Bottom + "ButtonSoldier");
+	}
+
+	[Fact]
+	public void SwipeTutorialLeftByADefeatIsNotEndedByTheNextLevelsSwipe()
+	{
+		PlayerPrefs.SetInt("level_wins", 2);
+		StartLevel(3, true);
+		Program.Wait(1.1f);
+		SceneController.instance.Defeated();
+		Click("ResultWindow(Clone)/ButtonOk");
+		Click("MainMenuWindow(Clone)/ButtonPlay");
+		Click("LevelsWindow(Clone)/LevelsContainer/ButtonLevel1");
+		Program.Drag(1200, 300, 100, 300);
+		Program.Drag(1200, 300, 100, 300);
+		Assert.Equal(0, PlayerPrefs.GetInt("tutorial_118"));
 	}
 }

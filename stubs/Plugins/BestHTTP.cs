@@ -21,6 +21,7 @@ namespace BestHTTP
 		static readonly HttpClient Client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
 		public TimeSpan Timeout = TimeSpan.FromSeconds(60);
+		public byte[] RawData;
 		public Uri Uri { get; }
 		public HTTPRequestStates State { get; private set; }
 		readonly HTTPMethods _methodType;
@@ -50,6 +51,8 @@ namespace BestHTTP
 			try
 			{
 				using var message = new HttpRequestMessage(new HttpMethod(_methodType.ToString().ToUpperInvariant()), Uri);
+				if (RawData != null)
+					message.Content = new ByteArrayContent(RawData);
 				using var answer = await Client.SendAsync(message, timeout.Token);
 				var data = await answer.Content.ReadAsByteArrayAsync(timeout.Token);
 				var headers = answer.Headers.Concat(answer.Content.Headers)

@@ -10,6 +10,7 @@ public class JSONObject
 	public string str;
 	public long i;
 	double _number;
+	string _json;
 
 	public float n => (float)_number;
 	public float f => (float)_number;
@@ -28,6 +29,7 @@ public class JSONObject
 
 	void Load(JsonElement e)
 	{
+		_json = e.GetRawText();
 		switch (e.ValueKind)
 		{
 			case JsonValueKind.Object:
@@ -50,6 +52,8 @@ public class JSONObject
 				break;
 		}
 	}
+
+	public override string ToString() => _json;
 
 	public JSONObject this[string key] => GetField(key);
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW, which reads a local path or file:// URL at once.
+// Stand-in for the Unity engine: WWW, which reads a file:// URL at once.
 using System;
 using System.IO;
 using System.Text;
@@ -18,8 +18,10 @@ namespace UnityEngine
         {
             try
             {
-                string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url;
-                bytes = File.ReadAllBytes(path);
+                // Like the engine's, it takes URLs only; a plain file path is refused.
+                if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                    throw new ArgumentException("unsupported URL: " + url);
+                bytes = File.ReadAllBytes(new Uri(url).LocalPath);
             }
             catch (Exception e)
             {
