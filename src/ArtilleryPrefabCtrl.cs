@@ -64,9 +64,9 @@ public class ArtilleryPrefabCtrl : SceneItemPrefabCtrl
 
     private void _InstantiateArtilleryController()
     {
-        // Spawns enemy 74 at the marker as a separate item. Its death marks this artillery's
-        // parent as destroyed.
-        _artilleryController = SceneController.instance.DropEnemy(74, ArtilleryControllerPosition.position);        
+        // Spawns the artillery controller at the marker as a separate item. Its death marks
+        // this artillery's parent as destroyed.
+        _artilleryController = SceneController.instance.DropEnemy((int)Data.SceneItemIDs.ARTILLERY_CONTROLLER, ArtilleryControllerPosition.position);        
         _artilleryController.OnItemKilledEvent += () =>
         {
             _parent.isDestroyed = true;

@@ -135,7 +135,7 @@ public class GameOverlayWindowCtrl : ClosableWindowCtrl
 	}
 
 	/// <summary>
-	/// The circle's size is item 76's radius measured in screen pixels at the officer.
+	/// The circle's size is the user artillery's radius measured in screen pixels at the officer.
 	/// </summary>
 	public void ResetArtilleryRangeCirclePosition()
 	{
@@ -145,7 +145,7 @@ public class GameOverlayWindowCtrl : ClosableWindowCtrl
 		}
 
 		Vector3 center = Camera.main.WorldToScreenPoint(officer.transform.position);
-		Vector3 edge = Camera.main.WorldToScreenPoint(officer.transform.position + Vector3.right * Items.instance.GetSceneItemById(76).radius);
+		Vector3 edge = Camera.main.WorldToScreenPoint(officer.transform.position + Vector3.right * Items.instance.GetSceneItemById((int)Data.SceneItemIDs.USER_ARTILLERY).radius);
 		float diameter = 2f * (edge.x - center.x);
 		this.ArtilleryRangeCircle.position = center;
 		this.ArtilleryRangeCircle.sizeDelta = new Vector2(diameter, diameter);

@@ -37,7 +37,7 @@ public class SackMGGuyPrefabCtrl : SceneItemPrefabCtrl
 
     private void _InstantiateSackMGGuyController()
     {
-        _sackMGGuyController = SceneController.instance.DropEnemy(74);
+        _sackMGGuyController = SceneController.instance.DropEnemy((int)Data.SceneItemIDs.ARTILLERY_CONTROLLER);
         _sackMGGuyController.transform.position = SackMGGuyControllerPosition.position;
         // The companion is a separate pooled unit, so it must be killed explicitly when the parent
         // item dies.

@@ -56,12 +56,12 @@ public class SceneItemAttackHelperCtrl : MonoBehaviour
             return;
         }
 
-        // Item 76 uses the timed artillery cycle, items 66 and 73 use the building cycle, and
+        // User artillery uses the timed cycle, gas and enemy artillery use the building cycle, and
         // every other item uses the per-target unit logic.
-        if(_parent.itemData.itemId == 76)
+        if(_parent.itemData.itemId == (int)Data.SceneItemIDs.USER_ARTILLERY)
         {
             UpdateAttackForUserArtillery();
-        } else if(_parent.itemData.itemId == 66 || _parent.itemData.itemId == 73)
+        } else if(_parent.itemData.itemId == (int)Data.SceneItemIDs.GAS || _parent.itemData.itemId == (int)Data.SceneItemIDs.ARTILLERY)
         {
             UpdateAttackForAttackBuilding();
         }
@@ -336,7 +336,7 @@ public class SceneItemAttackHelperCtrl : MonoBehaviour
 
             _parent.RenderHelper.SetState(Data.State.ATTACK);
 
-            if(_parent.itemData.itemId == 66)
+            if(_parent.itemData.itemId == (int)Data.SceneItemIDs.GAS)
             {
                 SceneController.instance.OnGasAttackStarted();
             }
@@ -348,7 +348,7 @@ public class SceneItemAttackHelperCtrl : MonoBehaviour
                 yield return new WaitForSeconds(_parent.itemData.hitTime);
                 ResetAttackForBuilding();
 
-                if(_parent.itemData.itemId == 66)
+                if(_parent.itemData.itemId == (int)Data.SceneItemIDs.GAS)
                 {
                     SceneController.instance.OnGasAttackEnded();
                 }

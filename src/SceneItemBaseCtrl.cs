@@ -78,10 +78,10 @@ public class SceneItemBaseCtrl : MonoBehaviour
     public void Init()
     {
         // éœ€è¦åšéšæœºä½ç§»ï¼Œä½†æ˜¯æœºæªå¤´å­ä¸éœ€ä½ç§»
-        if(itemData.itemId != 59)
+        if(itemData.itemId != (int)Data.SceneItemIDs.MACHINEGUNGUY)
         {
-            // A small random x offset keeps stacked units from overlapping exactly. Item 59 is
-            // left unshifted.
+            // A small random x offset keeps stacked units from overlapping exactly. The
+            // machine-gun guy is left unshifted.
             RenderContainer.localPosition = new Vector3(UnityEngine.Random.Range(-0.05f, 0.05f), 0, 0);
         }
     }
@@ -177,7 +177,7 @@ public class SceneItemBaseCtrl : MonoBehaviour
 
         // ä¸æ©¡çš®è‰ä¸¸ Building çš„ HP ä¸å‡
 
-        if(attacker.itemData.itemId == 66 && isMaskActivated)
+        if(attacker.itemData.itemId == (int)Data.SceneItemIDs.GAS && isMaskActivated)
         {
             return;
         }

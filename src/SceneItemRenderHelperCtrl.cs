@@ -59,10 +59,10 @@ public class SceneItemRenderHelperCtrl : MonoBehaviour
             prefab.SetState(state);
         }
 
-        if(_parent.itemData.itemId == 59)
+        if(_parent.itemData.itemId == (int)Data.SceneItemIDs.MACHINEGUNGUY)
         {
-            // Item 59 also drives a MachineGunCtrl child, which is expected to exist for that
-            // item.
+            // The machine-gun guy also drives a MachineGunCtrl child, which is expected to
+            // exist for that item.
             GetComponentInChildren<MachineGunCtrl>().SetState(state);
         }
     }

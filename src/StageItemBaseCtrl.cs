@@ -372,7 +372,7 @@ public class StageItemBaseCtrl : MonoBehaviour
 		// Artillery fires only within the controlling officer's radius, measured at ground height,
 		// and only if it can be paid for.
 		if (SceneController.instance.isOnArtilleryMode && SceneController.instance.artilleryControllingOfficer != null) {
-			Data.SceneItemData artilleryItem = Items.instance.GetSceneItemById (76);
+			Data.SceneItemData artilleryItem = Items.instance.GetSceneItemById ((int)Data.SceneItemIDs.USER_ARTILLERY);
 			// The tap point is moved to ground level so the distance ignores the height of the
 			// tap.
 			evt.point.y = this.GroundLevel.position.y;
@@ -386,9 +386,9 @@ public class StageItemBaseCtrl : MonoBehaviour
 
 	public void UseUserArtillery(Vector3 position)
 	{
-		Data.SceneItemData artilleryItem = Items.instance.GetSceneItemById (76);
+		Data.SceneItemData artilleryItem = Items.instance.GetSceneItemById ((int)Data.SceneItemIDs.USER_ARTILLERY);
 		GameOverlayWindowCtrl.instance.ShowTargetItem (position, artilleryItem.attackStartTimeMin);
-		SceneItemBaseCtrl artillery = SceneController.instance.AddSceneItem (76, false, position);
+		SceneItemBaseCtrl artillery = SceneController.instance.AddSceneItem ((int)Data.SceneItemIDs.USER_ARTILLERY, false, position);
 		SceneController.instance.ExitArtillery ();
 	}
 

@@ -158,7 +158,7 @@ public class TutorialController : MonoBehaviour {
 		GameOverlayWindowCtrl.instance.DeactivateAllItemButtons (null);
 		yield return new WaitForSeconds (2.0f);
 		for (int i = 0; i < 3; i++) {
-			SceneController.instance.DropEnemy (56);
+			SceneController.instance.DropEnemy ((int)Data.SceneItemIDs.SOLDIER);
 			yield return new WaitForSeconds (0.2f);
 		}
 		GameOverlayWindowCtrl.instance.TrenchActionButtonsContainer.gameObject.SetActive (true);
@@ -178,7 +178,7 @@ public class TutorialController : MonoBehaviour {
 		GameOverlayWindowCtrl.instance.DeactivateAllItemButtons (null);
 		GameOverlayWindowCtrl.instance.BoosterPackPanel.SetActive (true);
 		this.StopTutorial ();
-		LocalStore.instance.MarkTutorialAsPlayed (112);
+		LocalStore.instance.MarkTutorialAsPlayed ((int)Data.TutorialIDs.TUTORIAL_SOLDIERS);
 	}
 
 	public void OnClickSoldierButtonListener()
@@ -201,7 +201,7 @@ public class TutorialController : MonoBehaviour {
 		GameOverlayWindowCtrl.instance.BoosterPackPanel.SetActive (false);
 
 		// Kept so the final step can point the arrow at this enemy.
-		this._machineGunGuy = SceneController.instance.DropEnemy (59);
+		this._machineGunGuy = SceneController.instance.DropEnemy ((int)Data.SceneItemIDs.MACHINEGUNGUY);
 
 		this._artilleryButton = GameObject.Find ("GameOverlayWindow(Clone)/BottomContainer/ButtonArtillery").GetComponent<ItemButtonCtrl>();
 		UIController.instance.ShowTutorialMessageWindow ("YOU CAN USE ARTILLERY FOR DISTANT ATTACK! LET'S USE ONE.", 0f);
@@ -264,7 +264,7 @@ public class TutorialController : MonoBehaviour {
 
 		GameOverlayWindowCtrl.instance.TrenchActionButtonsContainer.gameObject.SetActive (true);
 
-		LocalStore.instance.MarkTutorialAsPlayed (117);
+		LocalStore.instance.MarkTutorialAsPlayed ((int)Data.TutorialIDs.TUTORIAL_ARTILLERY);
 	}
 
 	public void OnClickArtilleryButtonListener()
@@ -323,6 +323,6 @@ public class TutorialController : MonoBehaviour {
 		GameOverlayWindowCtrl.instance.BoosterPackPanel.SetActive (false);
 		GameOverlayWindowCtrl.instance.BoosterPackPanel.SetActive (true);
 
-		LocalStore.instance.MarkTutorialAsPlayed (118);
+		LocalStore.instance.MarkTutorialAsPlayed ((int)Data.TutorialIDs.TUTORIAL_SWIPE);
 	}
 }
