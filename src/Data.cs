@@ -419,7 +419,7 @@ public class Data
 
             this.scale = data["scale"].n;
 
-            this.numberOfColumns = Mathf.CeilToInt((float)this.framesCount / (float)this.numberOfRows);
+            this.numberOfColumns = Mathf.CeilToInt((float)this.framesCount / this.numberOfRows);
         }
 
         #endregion

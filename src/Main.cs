@@ -15,8 +15,8 @@ public class Main : MonoBehaviour
 
 		// Both are built in Awake so their static instances exist before any Start. LoadConfigs
 		// also needs Main.instance to run its coroutine.
-		Items items = new global::Items();
-		LocalStore localStore = new LocalStore();
+		new Items();
+		new LocalStore();
 
 		_Init();
 	}

@@ -158,7 +158,7 @@ public class SceneController : MonoBehaviour
                     if (LocalStore.instance.boosterAttack2xCount == -1)
                     {
                         boosterAttack2XCount = count;
-                        LocalStore.instance.SetData("booster_attack_2x_count", (int)count);
+                        LocalStore.instance.SetData("booster_attack_2x_count", count);
                     }
                     else
                     {
@@ -171,7 +171,7 @@ public class SceneController : MonoBehaviour
                     if (LocalStore.instance.boosterProduction2xCount == -1)
                     {
                         boosterProduction2XCount = count;
-                        LocalStore.instance.SetData("booster_production_2x_count", (int)count);
+                        LocalStore.instance.SetData("booster_production_2x_count", count);
                     }
                     else
                     {
@@ -186,7 +186,7 @@ public class SceneController : MonoBehaviour
                         boosterShieldCount = count;
                         // This key is also used by UseBoosterPack and PurchaseBoosterPack;
                         // renaming it in one place alone would split the saved shield count.
-                        LocalStore.instance.SetData("booster_shield_2x_count", (int)count);
+                        LocalStore.instance.SetData("booster_shield_2x_count", count);
                     }
                     else
                     {
@@ -306,11 +306,11 @@ public class SceneController : MonoBehaviour
         if (isEnemy)
         {
 
-            sceneItem = SceneController.instance.enemyUnitsPooler.GetPooledItem();
+            sceneItem = enemyUnitsPooler.GetPooledItem();
         }
         else
         {
-            sceneItem = SceneController.instance.userUnitsPooler.GetPooledItem();
+            sceneItem = userUnitsPooler.GetPooledItem();
         }
 
         sceneItem.gameObject.SetActive(true);
@@ -500,8 +500,7 @@ public class SceneController : MonoBehaviour
     /// </summary>
     public bool UseSpecialCoin(int amount)
     {
-        int currentSpecialCoinCount = specialCoinCount;
-        if (currentSpecialCoinCount >= amount)
+        if (specialCoinCount >= amount)
         {
             specialCoinCount -= amount;
             if(GameOverlayWindowCtrl.instance != null)
@@ -555,7 +554,7 @@ public class SceneController : MonoBehaviour
         UIController.instance.OnLevelLoaded();
         // Must be paired with CancelInvoke in UnloadLevel, or refills from an earlier level keep
         // running alongside the new one.
-        InvokeRepeating("_RefillMoney", 0f, (float)this.moneyProductionTime);
+        InvokeRepeating("_RefillMoney", 0f, this.moneyProductionTime);
 
         SoundController.instance.StopAllSounds();
         SoundController.instance.PlaySound("war_horn", false, 1f);
@@ -604,7 +603,7 @@ public class SceneController : MonoBehaviour
         UIController.instance.ShowResultWindow(true);
 
         // Only a new highest cleared level is saved; replaying an older level does not lower it.
-        if (currentLevel > instance.levelWins)
+        if (currentLevel > this.levelWins)
         {
             LocalStore.instance.SetData("level_wins", currentLevel);
             this.levelWins = currentLevel;

@@ -256,9 +256,8 @@ public class SceneItemBaseCtrl : MonoBehaviour
     {
         if(!itemData.runAndHit && itemData.isWalkable)
         {
-            var result = AssignNewGuardDistance();
             //not was on target position
-            if(result)
+            if(AssignNewGuardDistance())
             {
                 WalkHelper.StartWalk();
             }

@@ -388,7 +388,7 @@ public class StageItemBaseCtrl : MonoBehaviour
 	{
 		Data.SceneItemData artilleryItem = Items.instance.GetSceneItemById ((int)Data.SceneItemIDs.USER_ARTILLERY);
 		GameOverlayWindowCtrl.instance.ShowTargetItem (position, artilleryItem.attackStartTimeMin);
-		SceneItemBaseCtrl artillery = SceneController.instance.AddSceneItem ((int)Data.SceneItemIDs.USER_ARTILLERY, false, position);
+		SceneController.instance.AddSceneItem ((int)Data.SceneItemIDs.USER_ARTILLERY, false, position);
 		SceneController.instance.ExitArtillery ();
 	}
 

@@ -84,7 +84,7 @@ public class UIController : MonoBehaviour
 	/// </summary>
 	public void OnLevelLoaded()
 	{
-		UIController.instance.ShowGameOverlayWindow();
+		ShowGameOverlayWindow();
 		GameOverlayWindowCtrl.instance.OnLevelLoaded();
 	}
 
