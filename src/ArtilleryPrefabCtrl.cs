@@ -132,8 +132,8 @@ public class ArtilleryPrefabCtrl : SceneItemPrefabCtrl
         }
 
         // The int overload of Random.Range excludes its maximum, so the offset is -2, -1, 0 or 1.
-        float randomNegativeOffset = UnityEngine.Random.Range(-2, 2);
+        float randomOffset = UnityEngine.Random.Range(-2, 2);
         Transform occupiedTrenchTransform = SceneController.instance.stage.WaypointsHelper.Trenches[occupiedTrenchIndex];
-        TargetPosition.position = new Vector3(occupiedTrenchTransform.position.x + randomNegativeOffset, TargetPosition.position.y, TargetPosition.position.z);
+        TargetPosition.position = new Vector3(occupiedTrenchTransform.position.x + randomOffset, TargetPosition.position.y, TargetPosition.position.z);
     }
 }

@@ -250,17 +250,17 @@ public class Data
             // stationary count is stored as null, so the index still matches the trench number.
             for (int i = 0; i < 5; i++)
             {
-                var t0 = this.data.GetObject(new List<string>() { "T", "t" + i + "u" });
+                var trenchUnits = this.data.GetObject(new List<string>() { "T", "t" + i + "u" });
 
                 var stationaryCount = this.data.GetInt(new List<string>() { "T", "t" + i + "sc" });
 
                 TrenchUnitsData trenchData = null;
                 // An entry is created when either a unit map or a positive stationary count
                 // exists.
-                if (t0 != null || stationaryCount > 0)
+                if (trenchUnits != null || stationaryCount > 0)
                 {
                     trenchData = new TrenchUnitsData();
-                    trenchData.SetData(stationaryCount, t0);
+                    trenchData.SetData(stationaryCount, trenchUnits);
                 }
 
                 trenchUnitsDataList.Add(trenchData);
@@ -364,8 +364,8 @@ public class Data
             if (offsetData != null)
             {
                 // Offset is "x:y"; a value without a colon throws.
-                var split2 = offsetData.Split(':');
-                this.offset = new Vector2(float.Parse(split2[0], CultureInfo.InvariantCulture), float.Parse(split2[1], CultureInfo.InvariantCulture));
+                var offsetValues = offsetData.Split(':');
+                this.offset = new Vector2(float.Parse(offsetValues[0], CultureInfo.InvariantCulture), float.Parse(offsetValues[1], CultureInfo.InvariantCulture));
             }
 
             this.eventName = this.data.GetString(new List<string>() { "C", "evtn" }, string.Empty);

@@ -290,10 +290,10 @@ public class SceneController : MonoBehaviour
 
     public SceneItemBaseCtrl AddAttackBuilding(int itemId, bool isEnemy, Vector3 position)
     {
-        SceneItemBaseCtrl sceneItemMgmt = AddSceneItem(itemId, true, position);
-        sceneItemMgmt.isEnemy = isEnemy;
+        SceneItemBaseCtrl sceneItem = AddSceneItem(itemId, true, position);
+        sceneItem.isEnemy = isEnemy;
 
-        return sceneItemMgmt;
+        return sceneItem;
     }
 
     /// <summary>
@@ -460,7 +460,7 @@ public class SceneController : MonoBehaviour
         return null;
     }
 
-    public List<SceneItemBaseCtrl> GetUserUnits(int userId)
+    public List<SceneItemBaseCtrl> GetUserUnits(int unitId)
     {
         List<SceneItemBaseCtrl> units = new List<SceneItemBaseCtrl>();
         for (int i = 0; i < userUnitsPooler.amountToPool; i++)
@@ -468,7 +468,7 @@ public class SceneController : MonoBehaviour
             if (!userUnitsPooler.pooledItems[i].gameObject.activeInHierarchy)
                 continue;
 
-            if (userUnitsPooler.pooledItems[i].itemData.itemId == userId)
+            if (userUnitsPooler.pooledItems[i].itemData.itemId == unitId)
             {
                 units.Add(userUnitsPooler.pooledItems[i]);
             }
@@ -629,14 +629,14 @@ public class SceneController : MonoBehaviour
     public GameObject ShowParticle(string prefabName, Vector3 position, bool flip = false, float time = 2f)
     {
         GameObject particle = GetParticleByName(prefabName);
-        GameObject instance = Utils.CreateInstance(particle, ParticlesContainer, true);
-        instance.transform.position = position;
+        GameObject particleInstance = Utils.CreateInstance(particle, ParticlesContainer, true);
+        particleInstance.transform.position = position;
         // Flipping rotates 180 degrees around X and keeps the other angles.
-        instance.transform.localEulerAngles = new Vector3(flip ? 180 : 0, instance.transform.localEulerAngles.y, instance.transform.localEulerAngles.z);
+        particleInstance.transform.localEulerAngles = new Vector3(flip ? 180 : 0, particleInstance.transform.localEulerAngles.y, particleInstance.transform.localEulerAngles.z);
 
-        Destroy(instance.gameObject, time);
+        Destroy(particleInstance, time);
 
-        return instance;
+        return particleInstance;
     }
 
     public AudioClip GetSoundByName(string name)
@@ -745,7 +745,7 @@ public class SceneController : MonoBehaviour
     {
         // The officer furthest along X directs the artillery. If no officer is active, artillery
         // mode still starts without a controller.
-        List<SceneItemBaseCtrl> officers = GetUserUnits(((int)Data.SceneItemIDs.OFFICER));
+        List<SceneItemBaseCtrl> officers = GetUserUnits((int)Data.SceneItemIDs.OFFICER);
 
         SceneItemBaseCtrl officerWithHighestX = null;
         float posX = -9999;

@@ -96,9 +96,9 @@ public class SceneItemAttackHelperCtrl : MonoBehaviour
             // targets its own side.
             SceneItemBaseCtrl[] opponents = _parent.isEnemy ? SceneController.instance.userUnitsPooler.pooledItems : SceneController.instance.enemyUnitsPooler.pooledItems;
 
-            var isInSplashAttackRadius = _parent.itemData.splashAttackRadius > 0;
+            var isSplashAttack = _parent.itemData.splashAttackRadius > 0;
 
-            if(isInSplashAttackRadius)
+            if(isSplashAttack)
             {
                 // è®¾ç½® splash attack
 
@@ -383,9 +383,9 @@ public class SceneItemAttackHelperCtrl : MonoBehaviour
             var hitRadius = Mathf.Clamp(_radius, 0, _parent.itemData.splashAttackRadius);
             // With allUnits false only user units are gathered, so building attacks hit user units
             // only.
-            foreach(var units in _GetOpponentsOnRadius(point, hitRadius, false))
+            foreach(var unit in _GetOpponentsOnRadius(point, hitRadius, false))
             {
-                units.OnReceiveHit(_parent);
+                unit.OnReceiveHit(_parent);
             }
         }
     }
@@ -483,9 +483,9 @@ public class SceneItemAttackHelperCtrl : MonoBehaviour
             var hitRadius = Mathf.Clamp(_radius, 0, _parent.itemData.splashAttackRadius);
             // Artillery passes allUnits true, so its area damage also hits units on the enemy
             // side.
-            foreach(var units in _GetOpponentsOnRadius(point, hitRadius, true))
+            foreach(var unit in _GetOpponentsOnRadius(point, hitRadius, true))
             {
-                units.OnReceiveHit(_parent);
+                unit.OnReceiveHit(_parent);
             }
             // Here the cycle count rises per shell, not per activation window.
             _attackCycle++;

@@ -55,11 +55,11 @@ public class SceneItemPrefabCtrl : MonoBehaviour
 
         // When an ArmatureOptimizer is present, it has to refresh its own order as well as the
         // armature's.
-        var ArmatureOptimizer = Armature.GetComponent<ArmatureOptimizer>();
-        if(ArmatureOptimizer != null)
+        var armatureOptimizer = Armature.GetComponent<ArmatureOptimizer>();
+        if(armatureOptimizer != null)
         {
-            ArmatureOptimizer.orderInLayer = sortingOrder;
-            ArmatureOptimizer.RefreshOrder();
+            armatureOptimizer.orderInLayer = sortingOrder;
+            armatureOptimizer.RefreshOrder();
             Armature.sortingOrder = sortingOrder;
         }
         else
